@@ -1,0 +1,10 @@
+namespace FaceCompare
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    public class User
+    {
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace FaceCompare
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    public class UserLog
+    {
+    }  
+}
