@@ -13,6 +13,7 @@ namespace FaceCompare
         public AboutWindow()
         {
             InitializeComponent();
+            pbc_version.Content = "版本：" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
         }        
     }
 }
