@@ -21,9 +21,9 @@ namespace FaceCompare
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            // Resolved against the process working directory, not the executable folder, so
-            // launching from elsewhere finds no manual.
-            string strHelpFilePath = System.IO.Path.Combine(Directory.GetCurrentDirectory(),"HelpDocument.xps");
+            // Resolved against the executable folder, so the manual is found wherever the
+            // program is launched from.
+            string strHelpFilePath = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory,"HelpDocument.xps");
             if (!File.Exists(strHelpFilePath))
             {
                 // With no manual, the viewer stays empty after this warning.
