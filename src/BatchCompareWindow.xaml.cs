@@ -198,9 +198,9 @@ namespace FaceCompare
                 {
                     return;
                 }
-                // Extension check uses Contains, so ".jpg" and ".jpeg" both pass through the "jpg"
-                // test.
-                if (fileInfo.Extension.ToLower().Contains("jpg") || fileInfo.Extension.ToLower().Contains("jepg") || fileInfo.Extension.ToLower().Contains("png") || fileInfo.Extension.ToLower().Contains("bmp"))
+                // Extension check uses Contains: ".jpg" passes the "jpg" test and ".jpeg" the
+                // "jpeg" test.
+                if (fileInfo.Extension.ToLower().Contains("jpg") || fileInfo.Extension.ToLower().Contains("jpeg") || fileInfo.Extension.ToLower().Contains("png") || fileInfo.Extension.ToLower().Contains("bmp"))
                 {
 
                     bitmap1 = new Bitmap(fileInfo.FullName);

@@ -163,7 +163,7 @@ namespace FaceCompare
                     sw.Close();
                     return;
                 }
-                if (!fileInfo.Extension.ToLower().Contains("jpg") && !fileInfo.Extension.ToLower().Contains("jepg") && !fileInfo.Extension.ToLower().Contains("png") && !fileInfo.Extension.ToLower().Contains("bmp"))
+                if (!fileInfo.Extension.ToLower().Contains("jpg") && !fileInfo.Extension.ToLower().Contains("jpeg") && !fileInfo.Extension.ToLower().Contains("png") && !fileInfo.Extension.ToLower().Contains("bmp"))
                 {
                     // The writer is closed early when the last file is a non-image, because the
                     // loop ends here through return.
@@ -242,8 +242,6 @@ namespace FaceCompare
                 }
                 catch (Exception ex)
                 {
-                    // The writer is closed here, but the loop goes on to the next file.
-                    sw.Close();
                     MessageBox.Show(ex.Message);
                 }
             }
