@@ -14,8 +14,8 @@ namespace FaceCompare.Tests
         {
             Assert.True(MyFunctions.CheckIDCard("11010519491231002X"));
             Assert.False(MyFunctions.CheckIDCard("110105194912310021")); // 校验位错误
-            Assert.False(MyFunctions.CheckIDCard("99010519491231002X")); // 地区码不存在
-            Assert.False(MyFunctions.CheckIDCard("110105194913310026")); // 出生日期不存在
+            Assert.False(MyFunctions.CheckIDCard("990105194912310023")); // 地区码不存在
+            Assert.False(MyFunctions.CheckIDCard("110105194913310021")); // 出生日期不存在
             Assert.False(MyFunctions.CheckIDCard("1101051949123100")); // 长度不对
         }
 
