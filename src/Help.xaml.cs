@@ -33,6 +33,8 @@ namespace FaceCompare
 
             XpsDocument doc = new XpsDocument(strHelpFilePath, FileAccess.Read);
             documentviewer.Document = doc.GetFixedDocumentSequence();
+            // 窗口关闭时关闭文档，释放文件句柄
+            this.Closed += (s, args) => doc.Close();
         }
         
     }
