@@ -30,7 +30,7 @@ namespace FaceCompare
         public static string GetConnectionString(string connectionName)
         {
             // Throws if connectionName has no entry, because the indexer then returns null.
-            string connectionString = config.ConnectionStrings.ConnectionStrings[connectionName].ConnectionString.ToString();//获取数据库连接字符串
+            string connectionString = config.ConnectionStrings.ConnectionStrings[connectionName].ConnectionString;//获取数据库连接字符串
 
             return connectionString;
         }
@@ -83,7 +83,7 @@ namespace FaceCompare
             {
                 if (key == strKey)
                 {
-                    return config.AppSettings.Settings[strKey].Value.ToString();
+                    return config.AppSettings.Settings[strKey].Value;
                 }
             }
 

@@ -33,7 +33,7 @@ namespace FaceCompare
                     //指定指针在流的开始位置  
                     localStream.Position = 0;
                     //读取流数据到图片字节数组image里面  
-                    localStream.Read(image, 0, Convert.ToInt32(image.Length));
+                    localStream.Read(image, 0, image.Length);
                 }
             }
             return image;
