@@ -300,15 +300,15 @@ namespace FaceCompare
                 savetempwidth += bitmap2.Width;
                 savetempheight = bitmap2.Height > bitmap1.Height ? bitmap2.Height : bitmap1.Height;
             }
-            Bitmap savetime = new Bitmap(savetempwidth, savetempheight);
+            Bitmap savetemp = new Bitmap(savetempwidth, savetempheight);
 
 
             for (int xout = 0; xout <= bitmap1.Width - 1; xout++)
             {
                 for (int yout = 0; yout <= bitmap1.Height - 1; yout++)
                 {
-                    System.Drawing.Color sort = bitmap1.GetPixel(xout, yout);
-                    savetime.SetPixel(xout, yout, sort);
+                    System.Drawing.Color pixel = bitmap1.GetPixel(xout, yout);
+                    savetemp.SetPixel(xout, yout, pixel);
                 }
             }
 
@@ -318,15 +318,15 @@ namespace FaceCompare
                 {
                     for (int yout = 0; yout <= bitmap2.Height - 1; yout++)
                     {
-                        System.Drawing.Color sort = bitmap2.GetPixel(xout, yout);
+                        System.Drawing.Color pixel = bitmap2.GetPixel(xout, yout);
                         // The second image is offset by bitmap1's width so it sits to the right of
                         // the first.
-                        savetime.SetPixel(xout + bitmap1.Width, yout, sort);
+                        savetemp.SetPixel(xout + bitmap1.Width, yout, pixel);
                     }
                 }
             }
 
-            savetime.Save(savename, ImageFormat.Jpeg);
+            savetemp.Save(savename, ImageFormat.Jpeg);
         }
 
         private void BtnStop_Click(object sender, RoutedEventArgs e)
